@@ -154,7 +154,7 @@ namespace ManualSelector.Update.Search.Properties {
             }
             
             /// <summary>
-            ///   Looks up a localized string similar to KB.
+            ///   Looks up a localized string similar to MB.
             /// </summary>
             internal static string ListViewSizeUnit {
                 get {

@@ -12,5 +12,21 @@ namespace ManualSelector.Update.Search.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string AskPcServerLoot {
+            get {
+                return ((string)(this["AskPcServerLoot"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string ManuCfgServerLoot {
+            get {
+                return ((string)(this["ManuCfgServerLoot"]));
+            }
+        }
     }
 }
