@@ -17,8 +17,10 @@ namespace ManualSelector.Update.Search
             InitializeComponent();
             Text = Resources.AppName;
             buttonOK.Text = Resources.OK;
-            // The label grows with the message, and the button and the form follow it.
+            // The label is as tall as the wrapped message, and the button and the form follow it.
             labelMessage.Text = message;
+            labelMessage.Height = TextRenderer.MeasureText(message, labelMessage.Font,
+                new Size(labelMessage.Width, 0), TextFormatFlags.WordBreak).Height;
             buttonOK.Top = labelMessage.Bottom + 20;
             ClientSize = new Size(ClientSize.Width, buttonOK.Bottom + 12);
         }
@@ -31,10 +33,9 @@ namespace ManualSelector.Update.Search
             // 
             // labelMessage
             // 
-            this.labelMessage.AutoSize = true;
             this.labelMessage.Location = new System.Drawing.Point(16, 20);
-            this.labelMessage.MaximumSize = new System.Drawing.Size(428, 0);
             this.labelMessage.Name = "labelMessage";
+            this.labelMessage.Size = new System.Drawing.Size(428, 20);
             // 
             // buttonOK
             // 
