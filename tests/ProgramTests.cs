@@ -25,15 +25,15 @@ namespace SrchUpdt.Tests
                 };
                 using (Process second = Process.Start(start))
                 {
-                    var log = second.StandardError.ReadToEndAsync();
                     if (!second.WaitForExit(30000))
                         second.Kill();
+                    string log = second.StandardError.ReadToEnd();
 
                     Assert.Equal(AppConstants.APP_RESULT_UNDO, second.ExitCode);
-                    Assert.Contains("Search Update Files :  !!!  Start  !!!", log.Result);
-                    Assert.Contains(logged, log.Result);
-                    Assert.DoesNotContain("Wakeup", log.Result);
-                    Assert.Contains("Search Update Files :  !!!  End with 2  !!!", log.Result);
+                    Assert.Contains("Search Update Files :  !!!  Start  !!!", log);
+                    Assert.Contains(logged, log);
+                    Assert.DoesNotContain("Wakeup", log);
+                    Assert.Contains("Search Update Files :  !!!  End with 2  !!!", log);
                 }
             }
         }
