@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using ManualSelector.Update.Search;
 using ManualSelector.Update.Search.Properties;
@@ -96,11 +95,9 @@ namespace SrchUpdt.Tests
             foreach (UpdateManualInfo manual in manuals)
                 manual.TempPath = Path.Combine(AppConstants.TEMP_FOLDER_PATH, Path.GetFileName(manual.DownloadPath));
             using (var download = new CDownloadManualFiles())
-            using (var done = new ManualResetEvent(false))
             {
                 download.ListUpdateManualInfo = manuals.ToList();
-                Assert.True(download.StartInvoke(() => done.Set(), null));
-                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)));
+                TestServer.RunToEnd(download);
                 return download.ResultDL;
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using ManualSelector.Update.Search;
 using ManualSelector.Update.Search.Properties;
@@ -81,10 +80,8 @@ namespace SrchUpdt.Tests
         internal static List<UpdateManualInfo> Search(out CSearchUpdate.SearchResult result)
         {
             using (var search = new CSearchUpdateManual())
-            using (var done = new ManualResetEvent(false))
             {
-                Assert.True(search.StartInvoke(() => done.Set(), null));
-                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)));
+                TestServer.RunToEnd(search);
                 var list = new List<UpdateManualInfo>();
                 result = search.GetResult(ref list);
                 return list;

@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using Lorvolin.Common.AsyncFunc;
 using Lorvolin.Common.WinVersion;
 using ManualSelector.Update.Search;
 using ManualSelector.Update.Search.Properties;
@@ -107,6 +108,18 @@ namespace SrchUpdt.Tests
             if (server != null && !server.HasExited)
                 server.Kill();
             server?.Dispose();
+        }
+
+        /// <summary>
+        /// Runs work as the forms start it and waits for its callback.
+        /// </summary>
+        public static void RunToEnd(CAsyncFunc work)
+        {
+            using (var done = new ManualResetEvent(false))
+            {
+                Assert.True(work.StartInvoke(() => done.Set(), null));
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)));
+            }
         }
 
         /// <summary>
