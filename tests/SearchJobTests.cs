@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -25,6 +26,29 @@ namespace SrchUpdt.Tests
 
                 Assert.Equal(new[] { Resources.UpdateDetected }, messages);
                 Assert.Equal(expectedExitCode, exitCode);
+            }
+        }
+
+        [Fact]
+        public void SearchForm_Undoes_WhenTheElevatedHelperDoesNotStart()
+        {
+            // A helper that can't be started, as when the elevation prompt is declined.
+            string helper = Path.Combine(Path.GetDirectoryName(typeof(SearchForm).Assembly.Location), "lnchback.exe");
+            File.WriteAllText(helper, "not a program");
+            try
+            {
+                using (var server = new TestServer())
+                {
+                    server.WriteUpdateInfo(server.AddManual("new.txt", "rev 2"));
+
+                    int exitCode = TestServer.RunForm(new SearchForm(), DialogResult.OK, new List<string>());
+
+                    Assert.Equal(AppConstants.APP_RESULT_UNDO, exitCode);
+                }
+            }
+            finally
+            {
+                File.Delete(helper);
             }
         }
 
@@ -74,6 +98,28 @@ namespace SrchUpdt.Tests
                 Search(out CSearchUpdate.SearchResult result);
 
                 Assert.Equal(CSearchUpdate.SearchResult.FailedSearch, result);
+            }
+        }
+
+        [Fact]
+        public void LaunchAsAdmin_HandsEachArgumentOverWhole_EvenOneEndingInABackslash()
+        {
+            // A helper beside SrchUpdt.exe that writes the arguments it gets, one a line.
+            string helper = Path.Combine(Path.GetDirectoryName(typeof(LaunchAsAdmin).Assembly.Location), "argsback.sh");
+            string received = Path.Combine(TestServer.NewFolder(), "args.txt");
+            File.WriteAllText(helper, $"#!/bin/sh\nprintf '%s\\n' \"$@\" > '{received}'\n");
+            using (Process chmod = Process.Start("chmod", $"+x \"{helper}\""))
+                chmod.WaitForExit();
+            try
+            {
+                int? exitCode = new LaunchAsAdmin().RunAsAdmin("argsback.sh", null, new[] { @"C:\Manuals\", "/d" });
+
+                Assert.Equal(0, exitCode);
+                Assert.Equal(new[] { @"C:\Manuals\", "/d" }, File.ReadAllLines(received));
+            }
+            finally
+            {
+                File.Delete(helper);
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Diagnostics;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows;
 
 namespace EvmeBex
@@ -44,7 +45,10 @@ namespace EvmeBex
                 Process SchUpdt  = Process.Start(new ProcessStartInfo()
                     {
                         FileName         = Path.Combine(WorkingDir, "srchupdt.exe"),
-                        Arguments        = CmdLineArgs[1],
+                        // Quoted whole for Windows command-line parsing, so a value with spaces stays
+                        // one argument: inner double quotes are escaped, and backslashes before them
+                        // or before the closing quote are doubled.
+                        Arguments        = "\"" + Regex.Replace(Regex.Replace(CmdLineArgs[1], @"(\\*)""", @"$1$1\"""), @"(\\+)\z", "$1$1") + "\"",
                         Verb             = "Open",
                         WorkingDirectory = WorkingDir
                     });

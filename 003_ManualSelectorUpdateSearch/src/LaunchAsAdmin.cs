@@ -6,6 +6,7 @@ using Windows.Storage;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Lorvolin.Common.DebugLog;
 
@@ -68,9 +69,10 @@ namespace ManualSelector.Update.Search
                 if (args != null && args.Count() > 0){
                     sb = new StringBuilder();
                     foreach (var arg in args){
-                        // Each argument is quoted, with inner double quotes escaped as \". A null
-                        // argument becomes "".
-                        sb.AppendFormat("\"{0}\" ", (arg ?? "").Replace("\"", "\\\""));
+                        // Each argument is quoted for Windows command-line parsing: inner double
+                        // quotes are escaped as \", and backslashes before them or before the closing
+                        // quote are doubled. A null argument becomes "".
+                        sb.AppendFormat("\"{0}\" ", Regex.Replace(Regex.Replace(arg ?? "", @"(\\*)""", @"$1$1\"""), @"(\\+)\z", "$1$1"));
                     }
                 }
 
@@ -81,14 +83,16 @@ namespace ManualSelector.Update.Search
                 };
 
                 // If we do not wait, process cannot be managed
-                var process = Process.Start(pi);
-                // The method waits for the helper to exit, so its exit code can be returned and
-                // the temporary copies are not deleted while still in use.
-                process.WaitForExit();
-
-                if (process.HasExited)
+                using (var process = Process.Start(pi))
                 {
-                    result = process.ExitCode;
+                    // The method waits for the helper to exit, so its exit code can be returned and
+                    // the temporary copies are not deleted while still in use.
+                    process.WaitForExit();
+
+                    if (process.HasExited)
+                    {
+                        result = process.ExitCode;
+                    }
                 }
 
             }catch (Exception ex){

@@ -449,12 +449,12 @@ namespace ManualSelector.Update.Search
         /// <param name="disposing">マネージ リソースを破棄する場合は true を指定し、その他の場合は false を指定します。</param>
         protected override void Dispose(bool disposing)
         {
-            // The downloader is disposed only together with the designer components, and only when
+            // The designer components and the downloader, where made, are disposed only when
             // disposing is true.
-            if (disposing && (components != null))
+            if (disposing)
             {
-                components.Dispose();
-                cDownload.Dispose();
+                components?.Dispose();
+                cDownload?.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -160,6 +160,7 @@ namespace ManualSelector.Update.Search
                 }
             }
 
+            int exitCode = AppConstants.APP_RESULT_SUCCESS;
             Version osver = Environment.OSVersion.Version;
             // The version test is true above 10.0.17134, so 10.0.17134 itself takes the second
             // branch.
@@ -179,12 +180,12 @@ namespace ManualSelector.Update.Search
                     try
                     {
                         // Waiting for the elevated process keeps this form open until it exits; a
-                        // declined elevation prompt throws and is swallowed, so the form still
-                        // closes with the success code.
+                        // declined elevation prompt throws, and the form closes with the undo code.
                         Process.Start(PSInfo).WaitForExit();
                     }
                     catch (Exception)
                     {
+                        exitCode = AppConstants.APP_RESULT_UNDO;
                     }
                 }
                 catch (Exception)
@@ -197,12 +198,14 @@ namespace ManualSelector.Update.Search
                 #region Win10 RS4 or before
                 cDebLog.OutWithTag(this, (int)Colors.Blue, "RunAsAdmin start on before Win10 RS4.");
                 var launchAsAdmin = new LaunchAsAdmin();
-                launchAsAdmin.RunAsAdmin("lnchback.exe", null, new string[] { "/d" });
+                // No exit code means the helper did not start, as when elevation is declined.
+                if (launchAsAdmin.RunAsAdmin("lnchback.exe", null, new string[] { "/d" }) == null)
+                    exitCode = AppConstants.APP_RESULT_UNDO;
                 #endregion
             }
             // The success code here means the elevated updater was launched, not that any manual
-            // was downloaded.
-            closeForm(AppConstants.APP_RESULT_SUCCESS);
+            // was downloaded; undo means it was not launched.
+            closeForm(exitCode);
             return;
         }
 
@@ -249,10 +252,10 @@ namespace ManualSelector.Update.Search
         /// <param name="disposing">マネージ リソースを破棄する場合は true を指定し、その他の場合は false を指定します。</param>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
-                components.Dispose();
-                cSearchManual.Dispose();
+                components?.Dispose();
+                cSearchManual?.Dispose();
             }
             base.Dispose(disposing);
         }
