@@ -29,7 +29,7 @@ namespace ManualSelector.Update.Search
             InitializeComponent();
         }
 
-        private void MainForm_Load(object sender, EventArgs e)
+        private void SearchForm_Load(object sender, EventArgs e)
         {
             Text = Resources.AppName;
 
@@ -42,7 +42,7 @@ namespace ManualSelector.Update.Search
             }
         }
 
-        private void MainForm_Shown(object sender, EventArgs e)
+        private void SearchForm_Shown(object sender, EventArgs e)
         {
             StartSearchUpdateManual();
         }
@@ -225,7 +225,7 @@ namespace ManualSelector.Update.Search
             adjustFormSizeToLabel();
         }
 
-        private void MainForm_Resize(object sender, EventArgs e)
+        private void SearchForm_Resize(object sender, EventArgs e)
         {
             // Restoring or resizing the window by the user ends silent mode, so later results are
             // shown in dialogs.
@@ -280,7 +280,7 @@ namespace ManualSelector.Update.Search
             this.labelCurrentTask.Name = "labelCurrentTask";
             this.labelCurrentTask.TextChanged += new System.EventHandler(this.labelCurrentTask_TextChanged);
             // 
-            // MainForm
+            // SearchForm
             // 
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -290,9 +290,9 @@ namespace ManualSelector.Update.Search
             this.ForeColor = System.Drawing.SystemColors.ControlText;
             this.MaximizeBox = false;
             this.Name = "SearchForm";
-            this.Load += new System.EventHandler(this.MainForm_Load);
-            this.Shown += new System.EventHandler(this.MainForm_Shown);
-            this.Resize += new System.EventHandler(this.MainForm_Resize);
+            this.Load += new System.EventHandler(this.SearchForm_Load);
+            this.Shown += new System.EventHandler(this.SearchForm_Shown);
+            this.Resize += new System.EventHandler(this.SearchForm_Resize);
             this.ResumeLayout(false);
             this.PerformLayout();
 
