@@ -22,7 +22,6 @@ namespace EvmeBex
             string[] CmdLineArgs = Environment.GetCommandLineArgs();
             if (CmdLineArgs.Length <= 1)	// No command-line arguments
             {
-                int? ExitCode_ = null;
                 string WorkingDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 Process SelMan = Process.Start(new ProcessStartInfo()
                     {
@@ -34,13 +33,10 @@ namespace EvmeBex
                 SelMan.WaitForExit();
                 // After WaitForExit() with no timeout, HasExited is true, so -1 stays only when no
                 // code is read.
-                if (SelMan.HasExited) { ExitCode_ = SelMan.ExitCode; }
-
-                ExitCode = ExitCode_ ?? -1;
+                if (SelMan.HasExited) { ExitCode = SelMan.ExitCode; }
             }
             else if (CmdLineArgs.Length == 2)
             {
-                int? ExitCode_ = null;
                 string WorkingDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 Process SchUpdt  = Process.Start(new ProcessStartInfo()
                     {
@@ -54,9 +50,7 @@ namespace EvmeBex
                     });
                 
                 SchUpdt.WaitForExit();
-                if (SchUpdt.HasExited) { ExitCode_ = SchUpdt.ExitCode; }
-
-                ExitCode = ExitCode_ ?? -1;
+                if (SchUpdt.HasExited) { ExitCode = SchUpdt.ExitCode; }
             }
 
             // Shutdown is called here because the application opens no window.

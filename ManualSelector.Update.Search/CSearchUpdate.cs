@@ -18,7 +18,7 @@ namespace ManualSelector.Update.Search
     /// Runs the update search on the CAsyncFunc worker thread. Every path must end in exactly one
     /// finallySearchUpdate call, either directly or from the download-completed handler.
     /// </summary>
-    abstract class CSearchUpdate : Lorvolin.Common.AsyncFunc.CAsyncFunc, IDisposable
+    abstract class CSearchUpdate : CAsyncFunc, IDisposable
     {
         /// <summary>
         /// NotFound also covers a missing download path and an update-info file that has no entry

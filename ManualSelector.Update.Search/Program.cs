@@ -105,7 +105,7 @@ namespace ManualSelector.Update.Search
 
                 // Both preventers are released when this using block ends, which is after the form
                 // closes or after an early return.
-                using (CMultipleInstancePreventer ciLocal = new Lorvolin.Common.MultipleInstancePreventer.CMultipleInstancePreventer(
+                using (CMultipleInstancePreventer ciLocal = new CMultipleInstancePreventer(
                     AppConstants.UPDATE_LOCAL_MUTEX_NAME, false))
                 using (CMultipleInstancePreventer ciGlobal = new CMultipleInstancePreventer(
                     AppConstants.UPDATE_GLOBAL_MUTEX_NAME, false))
@@ -153,7 +153,7 @@ namespace ManualSelector.Update.Search
                         return;
                     }
 
-                    System.Windows.Forms.Application.Run(new ManualSelector.Update.Search.MainForm());
+                    System.Windows.Forms.Application.Run(new MainForm());
                 }
             }
             else
@@ -183,7 +183,7 @@ namespace ManualSelector.Update.Search
                         return;
                     }
 
-                    System.Windows.Forms.Application.Run(new ManualSelector.Update.Search.SearchForm());
+                    System.Windows.Forms.Application.Run(new SearchForm());
                 }
             }
             LogAppEnd();
