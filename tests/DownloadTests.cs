@@ -9,7 +9,7 @@ using Xunit;
 
 namespace SrchUpdt.Tests
 {
-    public class DownloadJobTests
+    public class DownloadTests
     {
         [Fact]
         public void MainForm_DownloadsChecksAndInstallsEachManual_ThenSavesTheTargetList()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SrchUpdt.Tests
 {
-    public class SearchJobTests
+    public class SearchTests
     {
         [Theory]
         [InlineData(DialogResult.OK, AppConstants.APP_RESULT_SUCCESS)]
